@@ -213,8 +213,10 @@ namespace cdscommon
                     try
                     {
                         // The return value is ignored; the apartment state cannot change once it
-                        // is set, so a thread already in STA goes on in STA.
-                        System.Threading.Thread.CurrentThread.TrySetApartmentState(System.Threading.ApartmentState.MTA);
+                        // is set, so a thread already in STA goes on in STA. Mono refuses the call
+                        // on any started thread with ThreadStateException; the thread goes on as it is.
+                        try { System.Threading.Thread.CurrentThread.TrySetApartmentState(System.Threading.ApartmentState.MTA); }
+                        catch (System.Threading.ThreadStateException) { }
                         utilitySession = new RDOSessionClass();
                         utilitySession.Logon(profileName, missing, missing, true, missing, missing);
                         // A new entry starts with one reference, so the first caller owns it and

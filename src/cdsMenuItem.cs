@@ -150,4 +150,22 @@ namespace cdscommon
         private ICDSPlugin _plugin;
         #endregion
     }
+
+    public class cdsMenuItemSerializer : XmlSerializer
+    {
+        public cdsMenuItemSerializer() : base(typeof(cdsMenuItem)) {}
+
+        private static cdsMenuItemSerializer serializer;
+        /// <summary>
+        /// Created lazily on first use and reused afterwards.
+        /// </summary>
+        public static cdsMenuItemSerializer Instance
+        {
+            get
+            {
+                if (serializer == null) serializer = new cdsMenuItemSerializer();
+                return serializer;
+            }
+        }
+    }
 }
