@@ -198,11 +198,12 @@ namespace cdscommon
             // same profile cannot create two sessions.
             lock (m_sessions)
             {
-                // With no default profile found, profileName stays null and ToUpper throws
-                // NullReferenceException; that exception is not a COMException, so it is not
-                // caught here.
+                // With no default profile found there is no session to obtain, so null is returned
+                // as for a failed logon.
                 if (profileName == null)
                     profileName = DefaultProfileName;
+                if (profileName == null)
+                    return null;
 
                 string profileKeyName = profileName.ToUpper();
 
@@ -312,12 +313,15 @@ namespace cdscommon
 
                     // Matches by reference equality of the COM wrapper, so only a session object
                     // returned by ObtainSession is found.
-                    foreach (string key in m_sessions.Keys)
+                    lock (m_sessions)
                     {
-                        if (m_sessions[key].Session == session)
+                        foreach (string key in m_sessions.Keys)
                         {
-                            keyFound = key;
-                            break;
+                            if (m_sessions[key].Session == session)
+                            {
+                                keyFound = key;
+                                break;
+                            }
                         }
                     }
 
@@ -339,6 +343,10 @@ namespace cdscommon
             // work after shutdown; the other methods would throw.
             Dictionary<string, RdoSessionEntry> sessionsCopy = m_sessions;
             m_sessions = null;
+
+            // A second call finds the field already null and has nothing left to dispose.
+            if (sessionsCopy == null)
+                return;
 
             // Entries are disposed whatever their reference count, so any sessions callers still
             // hold are logged off.

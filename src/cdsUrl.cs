@@ -24,7 +24,7 @@ namespace cdscommon
                     string[] p = exParam.Split('=');
                     if (p.Length == 2)
                     {
-                        queries[Uri.UnescapeDataString(p[0])] = Uri.UnescapeDataString(p[1]);
+                        queries[Uri.UnescapeDataString(p[0].Replace('+', ' '))] = Uri.UnescapeDataString(p[1].Replace('+', ' '));
                     }
                 }
             }

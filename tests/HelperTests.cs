@@ -29,7 +29,7 @@ public class HelperTests
         queryParams["b"] = "x y";
         queryParams["c d"] = "&";
 
-        Assert.Equal("http://example.com:80/p?a=1&b=x%20y&c%20d=%26", cdsUrl.BuildUrl("http://example.com/p?a=1&b=2", queryParams));
+        Assert.Equal("http://example.com:80/p?a=1%202&b=x%20y&c%20d=%26", cdsUrl.BuildUrl("http://example.com/p?a=1+2&b=2", queryParams));
         Assert.Equal("http://example.com/p?a=1", cdsUrl.BuildUrl("http://example.com/p?a=1", new NameValueCollection()));
     }
 

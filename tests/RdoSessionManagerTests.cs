@@ -36,6 +36,8 @@ public class RdoSessionManagerTests
         WithProfiles(() =>
         {
             RdoSessionManager manager = new RdoSessionManager();
+            // Without Outlook there is no default profile, so there is no default session.
+            Assert.Null(manager.ObtainDefaultProfileSession(true));
             RDOSession session = manager.ObtainSession("Work", true);
             Assert.Same(session, manager.ObtainSession("work", true));
             Assert.True(session.LoggedOn);
