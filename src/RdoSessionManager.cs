@@ -209,7 +209,7 @@ namespace cdscommon
 
                 if (!m_sessions.ContainsKey(profileKeyName))
                 {
-                    RDOSession utilitySession = null;
+                    RDOSession session = null;
 
                     try
                     {
@@ -218,25 +218,25 @@ namespace cdscommon
                         // on any started thread with ThreadStateException; the thread goes on as it is.
                         try { System.Threading.Thread.CurrentThread.TrySetApartmentState(System.Threading.ApartmentState.MTA); }
                         catch (System.Threading.ThreadStateException) { }
-                        utilitySession = new RDOSessionClass();
-                        utilitySession.Logon(profileName, missing, missing, true, missing, missing);
+                        session = new RDOSessionClass();
+                        session.Logon(profileName, missing, missing, true, missing, missing);
                         // A new entry starts with one reference, so the first caller owns it and
                         // must release it once.
-                        m_sessions[profileKeyName] = new RdoSessionEntry(profileName, utilitySession);
+                        m_sessions[profileKeyName] = new RdoSessionEntry(profileName, session);
 
-                        return utilitySession;
+                        return session;
                     }
-                    catch (COMException ex2)
+                    catch (COMException ex)
                     {
-                        cdslog.cdsout.LogError(ex2);
+                        cdslog.cdsout.LogError(ex);
 
                         // On a failed logon the half-built session is logged off and released, and
                         // nothing is added to the dictionary, so a later call tries again.
-                        if (utilitySession != null)
+                        if (session != null)
                         {
-                            try { utilitySession.Logoff(); }
+                            try { session.Logoff(); }
                             catch { }
-                            Marshal.ReleaseComObject(utilitySession);
+                            Marshal.ReleaseComObject(session);
                             GC.Collect();
                         }
 

@@ -53,8 +53,8 @@ namespace cdscommon
 
             // Plus signs become spaces before unescaping, so "a+b=c%20d" yields key "a b" and
             // value "c d"; a pair with no equals sign maps to an empty value.
-            string[] range = query.Split('&');
-            foreach (string pair in range)
+            string[] pairs = query.Split('&');
+            foreach (string pair in pairs)
             {
                 try
                 {
